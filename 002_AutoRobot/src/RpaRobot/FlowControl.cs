@@ -2,6 +2,7 @@ using RpaRobot.AutoTools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using AutoRobot;
 using RpaRobot.UITools;
@@ -35,10 +36,11 @@ namespace RpaRobot
 
         public void AddClickTool()
         {
-            // Step ID is the current count plus one, so after a removal a new step can reuse an ID
-            // still held by another step.
-            UICtrl uictrl = new MouseTool(ToolList.Count + 1, "点击工具", "Click");
+            // Step ID is the next above the highest in use, so no two steps share one after a
+            // removal; a new step is placed below the others.
+            UICtrl uictrl = new MouseTool(NextID(), "点击工具", "Click");
             ClickToolF ctool = new ClickToolF(uictrl);
+            ctool.Top = NextTop();
             ctool.Tool_Event += ClickTool_Tool_Event;
             ToolList.Add(ctool);
             UICtrlList.Add(uictrl);
@@ -48,8 +50,9 @@ namespace RpaRobot
 
         public void AddKeyTool()
         {
-            UICtrl uictrl = new MouseTool(ToolList.Count + 1, "文本工具", "Keyboard");
+            UICtrl uictrl = new MouseTool(NextID(), "文本工具", "Keyboard");
             keyboardF ctool = new keyboardF(uictrl);
+            ctool.Top = NextTop();
             ctool.Tool_Event += ClickTool_Tool_Event;
             ToolList.Add(ctool);
             UICtrlList.Add(uictrl);
@@ -58,8 +61,9 @@ namespace RpaRobot
 
         public void AddAppTool()
         {
-            UICtrl uictrl = new StartApp(ToolList.Count + 1, "软件工具", "APP");
+            UICtrl uictrl = new StartApp(NextID(), "软件工具", "APP");
             AppToolF ctool = new AppToolF(uictrl);
+            ctool.Top = NextTop();
             ctool.Tool_Event += ClickTool_Tool_Event;
             ToolList.Add(ctool);
             UICtrlList.Add(uictrl);
@@ -75,9 +79,7 @@ namespace RpaRobot
             ToolList = new List<UserControl>();
             foreach (UICtrl uictrl in UICtrlList)
             {
-                // Restored panels are not subscribed to Tool_Event, so their Remove requests are
-                // ignored.
-                UserControl parent = null;
+                ToolF parent = null;
                 if (uictrl.DevType == "Click")
                 {
                     parent = new ClickToolF(uictrl);
@@ -91,10 +93,22 @@ namespace RpaRobot
                     parent = new AppToolF(uictrl);
                 }
                 parent.Location = new System.Drawing.Point(uictrl.LX, uictrl.LY);
+                parent.Tool_Event += ClickTool_Tool_Event;
                 this.tabControlPanel.Controls.Add(parent);
                 ToolList.Add(parent);
             }
         }
+
+        private int NextID()
+        {
+            return UICtrlList.Count == 0 ? 1 : UICtrlList.Max(u => u.ID) + 1;
+        }
+
+        private int NextTop()
+        {
+            return ToolList.Count == 0 ? 0 : ToolList.Max(t => t.Bottom) + 6;
+        }
+
         //工具发生关闭事件，将该工具从tabcontrol中删除
         private void ClickTool_Tool_Event(string mess, int ID, string TName)
         {

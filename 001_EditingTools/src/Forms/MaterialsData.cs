@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+
+namespace Editing.Forms
+{
+    /// <summary>
+    /// What Jianyin.SetMaterial makes a draft from: the template's name (modename), the mode
+    /// (model, 发布 publishes) and the videos.
+    /// </summary>
+    public class MaterialsData
+    {
+        public List<FileData> fileDatas = new List<FileData>();
+        public string model;
+        public string modename;
+    }
+
+    /// <summary>
+    /// One video: its folder, file name and size.
+    /// </summary>
+    public class FileData
+    {
+        public string foldename;
+        public string filename;
+        public int videoW;
+        public int videoH;
+    }
+}
