@@ -173,7 +173,7 @@ namespace AutoRobot
                 return;
             }
             //取得要拷贝的文件夹名
-            string strFolderName = strFromPath.Substring(strFromPath.LastIndexOf(@"\") + 1, strFromPath.Length - strFromPath.LastIndexOf(@"\") - 1);
+            string strFolderName = Path.GetFileName(strFromPath);
 
             //如果目标文件夹中没有源文件夹则在目标文件夹中创建源文件夹
             if (!Directory.Exists(strToPath + @"\" + strFolderName))
@@ -188,7 +188,7 @@ namespace AutoRobot
             for (int i = 0; i < strFiles.Length; i++)
             {
                 //取得拷贝的文件名，只取文件名，地址截掉。
-                string strFileName = strFiles[i].Substring(strFiles[i].LastIndexOf(@"\") + 1, strFiles[i].Length - strFiles[i].LastIndexOf(@"\") - 1);
+                string strFileName = Path.GetFileName(strFiles[i]);
                 //开始拷贝文件,true表示覆盖同名文件
                 File.Copy(strFiles[i], strToPath + @"\" + strFolderName + @"\" + strFileName, true);
             }
@@ -202,7 +202,7 @@ namespace AutoRobot
             for (int i = 0; i < subdirs.Length; i++)
             {
                 // 取得源文件夹名
-                string strSourDir = strFromPath + @"\" + subdirs[i].ToString();
+                string strSourDir = strFromPath + @"\" + subdirs[i].Name;
 
                 // 递归调用函数
                 CopyFolder(strSourDir, strToPath + @"\" + strFolderName);

@@ -12,8 +12,9 @@ namespace AutoRobot.Tool
     {
 
         /// <summary>
-        /// POSTs the JSON as UTF-8 with a 5-second timeout. The parsed reply is returned, or null
-        /// on any failure, and the failure is logged.
+        /// POSTs the JSON as UTF-8 with a 5-second timeout to the address in Config.ini ([Config]
+        /// PostUrl; GetUserDateUrl and SendUserMessUrl for the other two calls). The parsed reply
+        /// is returned, or null on any failure, and the failure is logged.
         /// </summary>
         public static JObject Post(JObject content)
         {
@@ -22,7 +23,7 @@ namespace AutoRobot.Tool
             {
 
                 // 最后根据自己的需求处理返回的信息
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(IniFile.ReadString("Config", "PostUrl", ""));
                 request.Method = "POST";
                 request.ContentType = "application/json";
                 request.Timeout = 5000;
@@ -60,7 +61,7 @@ namespace AutoRobot.Tool
             string outs = "";
             try
             {
-                string WsUrl = "";
+                string WsUrl = IniFile.ReadString("Config", "GetUserDateUrl", "");
                 // 最后根据自己的需求处理返回的信息
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(WsUrl);
                 request.Method = "POST";
@@ -84,9 +85,7 @@ namespace AutoRobot.Tool
             }
             catch (Exception er)
             {
-                // The same log tag as Post, so log lines from the two methods cannot be told
-                // apart.
-                Log.WriteLog(" Post(JObject content)" + er.Message, "");
+                Log.WriteLog(" GetUserDate(JObject content)" + er.Message, "");
                 return null;
             }
         }
@@ -103,7 +102,7 @@ namespace AutoRobot.Tool
             string outs = "";
             try
             {
-                string WsUrl = "";
+                string WsUrl = IniFile.ReadString("Config", "SendUserMessUrl", "");
                 // 最后根据自己的需求处理返回的信息
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(WsUrl);
                 request.Method = "POST";
@@ -130,7 +129,7 @@ namespace AutoRobot.Tool
             }
             catch (Exception er)
             {
-                Log.WriteLog(" Post(JObject content)" + er.Message, "");
+                Log.WriteLog(" SendUserMess(JObject content)" + er.Message, "");
                 return null;
             }
         }
