@@ -6,7 +6,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -77,7 +77,7 @@ namespace AutoRobot.Tests
             {
                 listener.Prefixes.Add(url);
                 listener.Start();
-                Task answers = Task.Run(() =>
+                Thread answers = new Thread(() =>
                 {
                     for (int i = 0; i < 3; i++)
                     {
@@ -88,10 +88,11 @@ namespace AutoRobot.Tests
                         context.Response.Close();
                     }
                 });
+                answers.Start();
                 Assert.Equal("张三", (string)WebApi.Post(content)["got"]["name"]);
                 Assert.Equal("/user", (string)WebApi.GetUserDate(content)["path"]);
                 Assert.Equal("/mess", (string)WebApi.SendUserMess(content)["path"]);
-                Assert.True(answers.Wait(5000));
+                Assert.True(answers.Join(5000));
             }
 
             int logged = Ui.TodaysLog().Length;

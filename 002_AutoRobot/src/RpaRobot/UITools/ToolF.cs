@@ -14,7 +14,7 @@ namespace RpaRobot.UITools
 
         public event Tool_EventHandler Tool_Event;
 
-        public UICtrl uICtrl = null;
+        internal UICtrl uICtrl = null;
 
         internal Button buttonClose = new Button();
 
