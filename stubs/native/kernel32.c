@@ -144,7 +144,7 @@ int GetPrivateProfileInt(const char *app, const char *key, int def, const char *
 
 int WritePrivateProfileString(const char *app, const char *key, const char *str, const char *file)
 {
-    char *lines[MAX_LINES + 2], *path, entry[16384];
+    char *lines[MAX_LINES + 2], *path, entry[16384], header[8192];
     int n, first, end, line = -1, offset, i, found;
     FILE *f;
     if (!app)
@@ -165,10 +165,9 @@ int WritePrivateProfileString(const char *app, const char *key, const char *str,
         {
             if (!found)
             {
-                snprintf(entry, sizeof entry, "[%s]", app);
-                lines[n++] = strdup(entry);
-                first = end = n;
-                snprintf(entry, sizeof entry, "%s=%s", key, str);
+                snprintf(header, sizeof header, "[%s]", app);
+                lines[n++] = strdup(header);
+                end = n;
             }
             memmove(lines + end + 1, lines + end, (n - end) * sizeof *lines);
             lines[end] = strdup(entry);
