@@ -35,7 +35,7 @@ public class InputLan
         public int mouseData;
         public int dwFlags;
         public int time;
-        public int dwExtraInfo;
+        public System.IntPtr dwExtraInfo;
     }
 
     public struct KEYBDINPUT
@@ -44,7 +44,7 @@ public class InputLan
         public short wScan;
         public int dwFlags;
         public int time;
-        public int dwExtraInfo;
+        public System.IntPtr dwExtraInfo;
     }
 
     public struct HARDWAREINPUT

@@ -1,7 +1,8 @@
 /* Stand-in for the Win32 user32 SendInput that InputLan imports. Mono loads it as libuser32.so
  * from the exe's folder. Each keyboard event is sent through XTest to the X display ($DISPLAY),
  * where it reaches the focused window. As on Windows, a cbSize other than the size of INPUT is
- * refused with 0. INPUT is laid out as InputLan marshals it. */
+ * refused with 0. INPUT has the Win32 layout, dwExtraInfo pointer-sized. */
+#include <stdint.h>
 #include <X11/Xlib.h>
 #include <X11/keysym.h>
 #include <X11/extensions/XTest.h>
@@ -11,8 +12,8 @@ typedef struct
     int type;
     union
     {
-        struct { int dx, dy, mouseData, dwFlags, time, dwExtraInfo; } mi;
-        struct { short wVk, wScan; int dwFlags, time, dwExtraInfo; } ki;
+        struct { int dx, dy, mouseData, dwFlags, time; uintptr_t dwExtraInfo; } mi;
+        struct { short wVk, wScan; int dwFlags, time; uintptr_t dwExtraInfo; } ki;
         struct { int uMsg; short wParamL, wParamH; } hi;
     } u;
 } INPUT;
