@@ -33,6 +33,10 @@ namespace AutoRobot.Tests
                     byte[] buffer = new byte[64];
                     stream.ReadTimeout = 5000;
                     Assert.Equal("reply", Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length)));
+
+                    // Once the client closes its side, the server releases the connection.
+                    client.Client.Shutdown(SocketShutdown.Send);
+                    Assert.Equal(0, stream.Read(buffer, 0, buffer.Length));
                 }
             }
             finally

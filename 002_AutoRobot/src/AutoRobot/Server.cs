@@ -27,11 +27,6 @@ namespace AutoRobot
         /// </summary>
         static ArrayList list = null;
 
-        /// <summary>
-        /// 声明一个字节流用来保存接收到的字节数
-        /// </summary>
-        static byte[] buffer = new byte[1024];
-
         public delegate void Message_EventHandler(string ServerMessages);
 
         /// <summary>
@@ -67,7 +62,7 @@ namespace AutoRobot
                 socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 //用bind方法来绑定ip地址和端口，用接受数据
                 socket.Bind(new IPEndPoint(IPAddress.Parse(GetIP4add()), 8888));
-                iPAddress = IPAddress.Any.MapToIPv4().ToString();
+                iPAddress = ((IPEndPoint)socket.LocalEndPoint).Address.ToString();
                 //开始监听，等待连接队列的最大长度为10
                 socket.Listen(10);
                 //接受客户端的Socket,每接受到一个连接都会启动委托回调一次ClientAccepted方法
@@ -159,9 +154,12 @@ namespace AutoRobot
                 var socket = ar.AsyncState as Socket;
                 //调用EndAccept方法为客户端的Socket会创建一个会话的Socket(完整的通信链路，包含了数据收和数据发)
                 client = socket.EndAccept(ar);
+                //声明一个字节流用来保存接收到的字节数
+                // Each connection has its own, so one client's bytes cannot overwrite another's.
+                byte[] buffer = new byte[1024];
 
                 //当建立一个会话Socket之后，开始用这个socket来接收数据BeginReceive用来接收数据，并且可以启动一个回调
-                client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), client);
+                client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(next => ReceiveMessage(next, buffer)), client);
                 //继续异步的开始监听，监听下一次的请求
                 socket.BeginAccept(new AsyncCallback(ClientAccepted), socket);
             }
@@ -209,7 +207,8 @@ namespace AutoRobot
         /// 接收客户端发来的数据
         /// </summary>
         /// <param name="ar">异步操作的接口</param>
-        public static void ReceiveMessage(IAsyncResult ar)
+        /// <param name="buffer">the connection's own receive buffer</param>
+        public static void ReceiveMessage(IAsyncResult ar, byte[] buffer)
         {
             //通过ar.AsyncState取回会话的Socket
             Socket client = ar.AsyncState as Socket;
@@ -220,18 +219,23 @@ namespace AutoRobot
                 {
                     //EndReceive方法用来结束当前挂起的异步读取的数据，并且返回读取的字节数
                     int length = client.EndReceive(ar);
+                    // A read of zero bytes means the peer has closed the connection: the session
+                    // socket is released and no further receive is armed.
+                    if (length == 0)
+                    {
+                        client.Close();
+                        return;
+                    }
                     // Decodes each chunk on its own as ASCII. One message may arrive split over
                     // several calls, or several messages may arrive in one call.
                     var str = System.Text.Encoding.ASCII.GetString(buffer, 0, length);
-                    // A read of zero bytes means the peer has closed the connection. Skipping the
-                    // handler here still leaves the next BeginReceive armed.
                     if (str != "")
                     {
                         //触发事件
                         Message_EventHandlers(str);
                     }
                     //一次BeginReceive只能监听一次客户端发送的数据，监听通通过此方法递归调用ReceiveMessage,一直监听客户端的请求
-                    client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(ReceiveMessage), client);
+                    client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(next => ReceiveMessage(next, buffer)), client);
                     // The sleep runs on the I/O callback thread after the next receive has already
                     // been armed.
                     System.Threading.Thread.Sleep(100);
