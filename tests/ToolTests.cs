@@ -60,6 +60,17 @@ namespace AutoRobot.Tests
             string text = "warned " + Guid.NewGuid();
             Log.Warning(text);
             Assert.True(Ui.Pump(() => Ui.TodaysLog().Contains(" [Warning] " + text)));
+
+            // While the day's file cannot be opened its lines are lost, but the logger goes on.
+            string file = Path.Combine(Application.StartupPath, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            File.Move(file, file + ".kept");
+            Directory.CreateDirectory(file);
+            Log.Info("lost");
+            Ui.Pump(() => false, 0.5);
+            Directory.Delete(file);
+            File.Move(file + ".kept", file);
+            Log.Error(text);
+            Assert.True(Ui.Pump(() => Ui.TodaysLog().Contains(" [Error] " + text)));
         }
 
         [Fact]

@@ -25,8 +25,10 @@ namespace AutoRobot
 
         /// <summary>
         /// Called lazily from Write on the first message. LogPath is refreshed even when the
-        /// consumer thread is already running.
+        /// consumer thread is already running. One caller at a time, so two first messages on two
+        /// threads start one consumer.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static void Start()
         {
             LogPath = GetPath();
@@ -113,29 +115,38 @@ namespace AutoRobot
             {
                 try
                 {
-                    var stream = File.AppendText(path + ".log");
-
-                    while (PacketQuene.Count > 0)
+                    using (var stream = File.AppendText(path + ".log"))
                     {
-                        string message = PacketQuene.Dequeue();
-                        stream.WriteLine(message);
-                        System.Diagnostics.Debug.WriteLine(message);
+                        while (PacketQuene.Count > 0)
+                        {
+                            string message = PacketQuene.Dequeue();
+                            stream.WriteLine(message);
+                            System.Diagnostics.Debug.WriteLine(message);
+                        }
+                        stream.Close();
                     }
-                    stream.Close();
                 }
                 catch (Exception ex)
                 {
                     System.Diagnostics.Debug.WriteLine(ex.Message);
                 }
             }
-            FileInfo fi = new FileInfo(path + ".log");
-
-            // Past 10 MB (10,485,760 bytes) the day's file is renamed with an HHmmss suffix, so
-            // the next write starts a fresh file of the same name.
-            if (fi.Length > 1024 * 1024 * 10)//10M
+            try
             {
-                File.Move(path + ".log", path + "_" + DateTime.Now.ToString("HHmmss") + ".log");
-                fi.Delete();
+                FileInfo fi = new FileInfo(path + ".log");
+
+                // Past 10 MB (10,485,760 bytes) the day's file is renamed with an HHmmss suffix, so
+                // the next write starts a fresh file of the same name. A file that is not there or
+                // a rename that fails is left for the next write, and the consumer thread goes on.
+                if (fi.Length > 1024 * 1024 * 10)//10M
+                {
+                    File.Move(path + ".log", path + "_" + DateTime.Now.ToString("HHmmss") + ".log");
+                    fi.Delete();
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex.Message);
             }
         }
 
