@@ -27,7 +27,7 @@ namespace AutoRobot.Tests
         private const string Draft = "{\"materials\":{\"videos\":[{\"id\":\"V\",\"path\":\"\",\"width\":0,\"height\":0}],"
             + "\"speeds\":[{\"id\":\"S\"}],\"sound_channel_mappings\":[{\"id\":\"M\"}],\"audio_fades\":[{\"id\":\"F\"}],"
             + "\"canvases\":[{\"id\":\"C\"}],\"material_animations\":[]},"
-            + "\"tracks\":[{\"segments\":[{\"id\":\"G\",\"material_id\":\"V\",\"extra_material_refs\":[]}]}]}";
+            + "\"tracks\":[{\"segments\":[{\"id\":\"G\",\"material_id\":\"V\",\"extra_material_refs\":[\"S\",\"C\",\"M\",\"F\"]}]}]}";
 
         /// <summary>Makes a template draft and opens the Jianying window on it with two videos.</summary>
         private static JianyinForm Open(string template, string mode)
@@ -74,9 +74,10 @@ namespace AutoRobot.Tests
             Assert.Equal(new[] { 1080, 1280 }, videos.Select(v => (int)v["height"]));
             JArray segments = (JArray)draft["tracks"][0]["segments"];
             Assert.Equal(videos.Select(v => (string)v["id"]), segments.Select(s => (string)s["material_id"]));
+            // Each segment refers to its own fade, speed, canvas and sound mapping, none to the template's.
             for (int i = 0; i < 2; i++)
             {
-                Assert.Equal(new[] { materials["speeds"][i]["id"], materials["canvases"][i]["id"], materials["sound_channel_mappings"][i]["id"] }.Select(t => (string)t),
+                Assert.Equal(new[] { materials["audio_fades"][i]["id"], materials["speeds"][i]["id"], materials["canvases"][i]["id"], materials["sound_channel_mappings"][i]["id"] }.Select(t => (string)t),
                     segments[i]["extra_material_refs"].Select(t => (string)t));
             }
             Assert.Equal(2, ((JArray)materials["audio_fades"]).Count);
