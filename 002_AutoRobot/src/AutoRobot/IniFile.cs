@@ -117,9 +117,10 @@ namespace AutoRobot
         /// </summary>
         public static void DeleteAllSection()
         {
-            // Both section and key are null here, so what the API does with the file depends on
-            // its own handling of that case.
+            // With a null section the API only flushes the file, so the file is then emptied of
+            // all its sections.
             WritePrivateProfileString(null, null, null, m_FileName);
+            File.WriteAllText(m_FileName, "");
         }
 
 

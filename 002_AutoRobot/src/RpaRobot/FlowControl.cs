@@ -123,6 +123,7 @@ namespace RpaRobot
                     {
                         UserControl parent = ToolList[i];
                         this.tabControlPanel.Controls.Remove(parent);
+                        parent.Dispose();
                         ToolList.RemoveAt(i);
                         UICtrlList.RemoveAt(i);
                         GC.Collect();
