@@ -62,7 +62,7 @@ namespace AutoRobot.Tests
             Assert.True(Ui.Pump(() => Ui.TodaysLog().Contains(" [Warning] " + text)));
 
             // While the day's file cannot be opened its lines are lost, but the logger goes on.
-            string file = Path.Combine(Application.StartupPath, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            string file = Ui.TodaysLogFile();
             File.Move(file, file + ".kept");
             Directory.CreateDirectory(file);
             Log.Info("lost");

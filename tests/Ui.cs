@@ -34,10 +34,15 @@ namespace AutoRobot.Tests
             return dir;
         }
 
+        public static string TodaysLogFile()
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(Log).Assembly.Location), "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+        }
+
         /// <summary>Today's log file, read while the logger may still be writing it.</summary>
         public static string TodaysLog()
         {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(Log).Assembly.Location), "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            string file = TodaysLogFile();
             if (!File.Exists(file))
             {
                 return "";
