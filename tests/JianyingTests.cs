@@ -89,7 +89,7 @@ namespace AutoRobot.Tests
             // A template that is not there changes nothing.
             string[] before = Names(Drafts);
             jianyin.MaterialsPath = Drafts + @"\none\";
-            jianyin.SetMaterial(new MaterialsData { model = "草稿", modename = "none" });
+            jianyin.SetMaterial(new MaterialsData { mode = "草稿", modelname = "none" });
             Assert.Equal(before, Names(Drafts));
         }
 

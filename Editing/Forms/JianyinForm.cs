@@ -38,7 +38,7 @@ namespace Editing.Forms
             }
             comboMode.Items.AddRange(new object[] { "草稿", "发布" });
             comboMode.SelectedIndex = 0;
-            gridVideos.Columns.Add("foldename", "文件夹");
+            gridVideos.Columns.Add("foldername", "文件夹");
             gridVideos.Columns.Add("filename", "文件名");
             gridVideos.Columns.Add("videoW", "宽");
             gridVideos.Columns.Add("videoH", "高");
@@ -51,21 +51,21 @@ namespace Editing.Forms
 
         private void ButtonRun_Click(object sender, EventArgs e)
         {
-            MaterialsData materialsdata = new MaterialsData { model = comboMode.Text, modename = comboTemplate.Text };
+            MaterialsData materialsdata = new MaterialsData { mode = comboMode.Text, modelname = comboTemplate.Text };
             foreach (DataGridViewRow row in gridVideos.Rows)
             {
                 if (!row.IsNewRow)
                 {
                     materialsdata.fileDatas.Add(new FileData
                     {
-                        foldename = Convert.ToString(row.Cells[0].Value),
+                        foldername = Convert.ToString(row.Cells[0].Value),
                         filename = Convert.ToString(row.Cells[1].Value),
                         videoW = Convert.ToInt32(row.Cells[2].Value),
                         videoH = Convert.ToInt32(row.Cells[3].Value),
                     });
                 }
             }
-            jianyin.MaterialsPath = Jianyin.JYPath + @"\" + materialsdata.modename + @"\";
+            jianyin.MaterialsPath = Jianyin.JYPath + @"\" + materialsdata.modelname + @"\";
             jianyin.SetMaterial(materialsdata);
             labelResult.Text = jianyin.MaterialsPath;
         }

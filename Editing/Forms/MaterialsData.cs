@@ -3,14 +3,14 @@ using System.Collections.Generic;
 namespace Editing.Forms
 {
     /// <summary>
-    /// What Jianyin.SetMaterial makes a draft from: the template's name (modename), the mode
-    /// (model, 发布 publishes) and the videos.
+    /// What Jianyin.SetMaterial makes a draft from: the template's name, the mode (发布 publishes)
+    /// and the videos.
     /// </summary>
     public class MaterialsData
     {
         public List<FileData> fileDatas = new List<FileData>();
-        public string model;
-        public string modename;
+        public string mode;
+        public string modelname;
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace Editing.Forms
     /// </summary>
     public class FileData
     {
-        public string foldename;
+        public string foldername;
         public string filename;
         public int videoW;
         public int videoH;
