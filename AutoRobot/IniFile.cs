@@ -13,7 +13,7 @@ namespace AutoRobot
     public class IniFile
     {
         [DllImport("kernel32")]
-        private static extern int GetPrivateProfileInt(string IpAppName, string IpKeyName, int nDefault, string IpFileName);//读Ini文件
+        private static extern int GetPrivateProfileInt(string pAppName, string pKeyName, int nDefault, string pFileName);//读Ini文件
 
         [DllImport("kernel32", CharSet = CharSet.Ansi)]
         private static extern int GetPrivateProfileString(
@@ -22,14 +22,14 @@ namespace AutoRobot
             string pDefault,
             StringBuilder pReturnedString,
             int nSize,
-            string p4);//读Ini文件
+            string pFileName);//读Ini文件
 
         [DllImport("kernel32", CharSet = CharSet.Ansi)]
         private static extern int WritePrivateProfileString(
-            string path,
-            string key,
-            string str,
-            string p3);//写Ini文件
+            string pAppName,
+            string pKeyName,
+            string pString,
+            string pFileName);//写Ini文件
 
         /// <summary>
         /// Resolved once, beside the executable. Assigning another path redirects every later read
@@ -60,11 +60,11 @@ namespace AutoRobot
         /// <returns></returns>
         public static string ReadString(string section, string name, string def)
         {
-            var arrrySection = new StringBuilder(1024 * 2);
+            var value = new StringBuilder(1024 * 2);
             // Values longer than the 2048-character buffer come back truncated, not as an error.
             // The def value is returned when the key is missing.
-            GetPrivateProfileString(section, name, def, arrrySection, 1024 * 2, m_FileName);
-            return arrrySection.ToString();
+            GetPrivateProfileString(section, name, def, value, 1024 * 2, m_FileName);
+            return value.ToString();
         }
         #endregion
         #region  写指定的Key 
