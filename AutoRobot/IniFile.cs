@@ -151,9 +151,9 @@ namespace AutoRobot
         #endregion
         #region 文件夹
         /// <summary>
-        /// Despite the name, this creates a directory, not a file.
+        /// Creates the folder unless it is already there.
         /// </summary>
-        public static void IsCreateFile(string path)
+        public static void CreateFolder(string path)
         {
             if (!Directory.Exists(path))
             {
@@ -211,7 +211,7 @@ namespace AutoRobot
         }
 
         /// <param name="srcPath">待删除的目录路径</param>
-        public static void DelectDir(string srcPath)
+        public static void DeleteDir(string srcPath)
         {
             // Every failure is swallowed, so a locked file leaves the folder partly deleted and
             // the caller cannot tell.

@@ -39,18 +39,18 @@ namespace AutoRobot.Tests
         {
             string root = Ui.TempDir();
             string source = Path.Combine(root, "src");
-            IniFile.IsCreateFile(Path.Combine(source, "sub", "deep"));
+            IniFile.CreateFolder(Path.Combine(source, "sub", "deep"));
             File.WriteAllText(Path.Combine(source, "a.txt"), "A");
             File.WriteAllText(Path.Combine(source, "sub", "deep", "b.txt"), "B");
             string target = Path.Combine(root, "dst");
-            IniFile.IsCreateFile(target);
+            IniFile.CreateFolder(target);
 
             IniFile.CopyFolder(source, target);
             Assert.Equal("A", File.ReadAllText(Path.Combine(target, "src", "a.txt")));
             Assert.Equal("B", File.ReadAllText(Path.Combine(target, "src", "sub", "deep", "b.txt")));
             Assert.Single(Directory.GetFileSystemEntries(target));
 
-            IniFile.DelectDir(target);
+            IniFile.DeleteDir(target);
             Assert.False(Directory.Exists(target));
         }
 
