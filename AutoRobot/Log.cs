@@ -13,7 +13,7 @@ namespace AutoRobot
         /// <summary>
         /// 存储数据
         /// </summary>
-        private static Queue<string> PacketQuene;
+        private static Queue<string> PacketQueue;
         // 用于线程之间的通讯等待
         private static AutoResetEvent ate;
         // 消费线程
@@ -44,13 +44,13 @@ namespace AutoRobot
                 ate = new AutoResetEvent(true);
             }
 
-            if (PacketQuene == null)
+            if (PacketQueue == null)
             {
-                PacketQuene = new Queue<string>();
+                PacketQueue = new Queue<string>();
             }
             else
             {
-                PacketQuene.Clear();
+                PacketQueue.Clear();
             }
 
             // The thread is a background thread, so messages still queued when the process exits
@@ -73,7 +73,7 @@ namespace AutoRobot
                 // AutoResetEvent merges several Set calls into one wake-up. DoWriteLog therefore
                 // drains the whole queue, not one item.
                 ate.WaitOne();
-                if (PacketQuene.Count > 0)
+                if (PacketQueue.Count > 0)
                 {
                     DoWriteLog();
                 }
@@ -81,7 +81,7 @@ namespace AutoRobot
 
             // Runs only after Stop. Anything still queued is dropped, and the flag is reset so a
             // later Start can run again.
-            PacketQuene.Clear();
+            PacketQueue.Clear();
             canStop = false;
         }
 
@@ -111,15 +111,15 @@ namespace AutoRobot
 
             // Holding the queue lock while appending to the file blocks Write callers for the
             // length of the file write.
-            lock (PacketQuene)
+            lock (PacketQueue)
             {
                 try
                 {
                     using (var stream = File.AppendText(path + ".log"))
                     {
-                        while (PacketQuene.Count > 0)
+                        while (PacketQueue.Count > 0)
                         {
-                            string message = PacketQuene.Dequeue();
+                            string message = PacketQueue.Dequeue();
                             stream.WriteLine(message);
                             System.Diagnostics.Debug.WriteLine(message);
                         }
@@ -152,16 +152,16 @@ namespace AutoRobot
 
         public static void Write(string message)
         {
-            // Only the first call starts the logger. The PacketQuene and ate used below are
+            // Only the first call starts the logger. The PacketQueue and ate used below are
             // created by Start.
             if (MessageThread == null)
             {
                 Start();
             }
 
-            lock (PacketQuene)
+            lock (PacketQueue)
             {
-                PacketQuene.Enqueue(message);
+                PacketQueue.Enqueue(message);
             }
             ate.Set();
         }
