@@ -44,7 +44,7 @@ namespace AutoRobot
         /// 开启
         /// </summary>
         /// <returns></returns>
-        public static string StatServer()
+        public static string StartServer()
         {
             try
             {
@@ -93,7 +93,7 @@ namespace AutoRobot
                     return ip.ToString();
                 }
             }
-            // With no IPv4 address this returns an empty string, and IPAddress.Parse in StatServer
+            // With no IPv4 address this returns an empty string, and IPAddress.Parse in StartServer
             // then throws.
             return "";
         }

@@ -60,7 +60,7 @@ namespace RpaRobot
         {
             base.OnLoad(e);
             Server.Message_EventHandlers = Server_Message;
-            labelServer.Text = "服务地址: " + Server.StatServer();
+            labelServer.Text = "服务地址: " + Server.StartServer();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
