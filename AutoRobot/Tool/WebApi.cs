@@ -123,7 +123,7 @@ namespace AutoRobot.Tool
                 }
                 // Logs the raw reply before parsing it, so the text is kept even when
                 // deserialization fails.
-                Log.WriteLog("SendUserMess:" + outs.ToString(), "");
+                Log.WriteLog("SendUserMess:" + outs, "");
                 return (JObject)JsonConvert.DeserializeObject(outs);
 
             }
