@@ -70,7 +70,7 @@ namespace AutoRobot
 
                 // Returns "ip:8888" on success and an empty string on failure, so callers can test
                 // the result for emptiness.
-                return GetIP4add() + ":8888";
+                return iPAddress + ":8888";
             }
             catch (System.Exception er)
             {
